@@ -51,13 +51,13 @@ public class InfoRenderer : MonoBehaviour
         
         infoColorTypes = new Dictionary<PhotoInfoType, Color>
         {
-            {PhotoInfoType.LivesHere, Color.black},
-            {PhotoInfoType.Hobby, Color.green},
-            {PhotoInfoType.Person, Color.red},
-            {PhotoInfoType.FortuneTeller, Color.blue},
-            {PhotoInfoType.Level3, new Color(1, 1, 0)},
-            {PhotoInfoType.Level4, new Color(1, 0, 1)},
-            {PhotoInfoType.Level5, new Color(0, 1, 1)},
+            {PhotoInfoType.None, Color.black},
+            {PhotoInfoType.Target, Color.green},
+            {PhotoInfoType.Trash, Color.red},
+            {PhotoInfoType.UglyBuilding, Color.blue},
+            {PhotoInfoType.Tourist, new Color(1, 1, 0)},
+            {PhotoInfoType.Homeless, new Color(1, 0, 1)},
+            {PhotoInfoType.Buisnessman, new Color(0, 1, 1)},
         };
 
         // The reverse map needs every colour to be distinct; a repeated colour makes ToDictionary

@@ -12,7 +12,7 @@ public static class Utils
         return list[UnityEngine.Random.Range(0, list.Count)];
     }
 
-    public static string Random(this string[] arr)
+    public static string Random(params string[] arr)
     {
         return arr[UnityEngine.Random.Range(0, arr.Length)];
     }

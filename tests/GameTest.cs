@@ -1,0 +1,34 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the example at scene 0 with the high score kept in a folder of its own, and keeps the log.</summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly StringWriter log = new StringWriter();
+    readonly TextWriter console = Console.Out;
+
+    protected GameTest()
+    {
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "photo-game-tests", Guid.NewGuid().ToString());
+        PhotoManager.firstPhoto = null;
+        Console.SetOut(log);
+        Program.Start();
+    }
+
+    /// <summary>Runs the commands and returns what `show` prints after them.</summary>
+    protected static string Run(params string[] commands)
+    {
+        foreach (string command in commands) Program.Run(command);
+        return Program.Show();
+    }
+
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        Assert.DoesNotContain("Exception", log.ToString());
+    }
+}

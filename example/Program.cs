@@ -20,6 +20,7 @@ public static class Program
         Engine.Reset();
         Screen.width = 1920;
         Screen.height = 1080;
+        Input.mousePosition = new Vector3(960, 540);
         Scenes.Register();
         SceneManager.LoadSceneAsync(0, LoadSceneMode.Single);
         Engine.Frame();
@@ -97,7 +98,7 @@ public static class Program
         o.AppendLine($"menu: {On(Scenes.menu)}, hud: {On(Scenes.hud)}, flash: {On(Scenes.flash)}, cursor: {Cursor.lockState}");
         GameObject[] all = UnityEngine.Object.FindObjectsOfType<GameObject>();
         o.AppendLine("cameras: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<Camera>().Where(c => c.isActiveAndEnabled)
-            .Select(c => $"{c.name} fov {c.fieldOfView:F1}" + (c.GetComponent<FMODUnity.StudioListener>()?.enabled == true ? " listener" : ""))));
+            .Select(c => $"{c.name} at {At(c.transform.position)} turned {At(c.transform.eulerAngles)} fov {c.fieldOfView:F1}" + (c.GetComponent<FMODUnity.StudioListener>()?.enabled == true ? " listener" : ""))));
         o.AppendLine("buttons: " + string.Join(" ", UnityEngine.Object.FindObjectsOfType<UIButton>().Where(b => b.isActiveAndEnabled).Select(b => b.name)));
         foreach (TMP_Text t in UnityEngine.Object.FindObjectsOfType<TMP_Text>())
             if (t.isActiveAndEnabled && t.text != "" && t.GetComponentInParent<Canvas>()?.enabled != false)
@@ -111,7 +112,8 @@ public static class Program
         {
             Vector3 s = view == null ? default : view.WorldToScreenPoint(g.transform.position);
             string screen = s.z > 0 ? $" screen ({s.x:F0}, {s.y:F0})" : "";
-            o.AppendLine($"{g.name} [{g.tag}] at {At(g.transform.position)}{screen}");
+            string hidden = g.GetComponent<MeshRenderer>()?.enabled == false ? " hidden" : "";
+            o.AppendLine($"{g.name} [{g.tag}] at {At(g.transform.position)}{screen}{hidden}");
         }
         return o.ToString();
     }

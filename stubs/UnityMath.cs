@@ -88,7 +88,8 @@ namespace UnityEngine
             {
                 Vector3 f = this * Vector3.forward, u = this * Vector3.up;
                 float pitch = MathF.Asin(Mathf.Clamp(-f.y, -1, 1)) * Mathf.Rad2Deg;
-                float yaw = MathF.Atan2(f.x, f.z) * Mathf.Rad2Deg;
+                // Looking straight up or down, the yaw is read off the up vector instead.
+                float yaw = MathF.Abs(f.y) > 0.9999f ? MathF.Atan2(u.x * -f.y, u.z * -f.y) * Mathf.Rad2Deg : MathF.Atan2(f.x, f.z) * Mathf.Rad2Deg;
                 Vector3 u0 = Inverse(Euler(pitch, yaw, 0)) * u;
                 float roll = MathF.Atan2(-u0.x, u0.y) * Mathf.Rad2Deg;
                 return new Vector3(Wrap(pitch), Wrap(yaw), Wrap(roll));

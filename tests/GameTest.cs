@@ -26,6 +26,17 @@ public abstract class GameTest : IDisposable
         return Program.Show();
     }
 
+    protected static T[] All<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>();
+
+    protected static GameObject Find(string name) => Array.Find(All<GameObject>(), g => g.name == name);
+
+    /// <summary>Clicks the pixel where the view camera sees the world point.</summary>
+    protected static void Click(Vector3 world)
+    {
+        Vector3 screen = Camera.main.WorldToScreenPoint(world);
+        Program.Run($"click {screen.x} {screen.y}");
+    }
+
     public void Dispose()
     {
         Console.SetOut(console);

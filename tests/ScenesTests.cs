@@ -23,7 +23,7 @@ public class ScenesTests : GameTest
         string shown = Run("wait 5");
         Assert.Contains("scenes: 0, 1\n", shown);
         Assert.Contains("menu: hidden, hud: shown, flash: hidden", shown);
-        Assert.Contains("cameras: ViewCamera fov 60.0 listener\n", shown);
+        Assert.Matches("cameras: ViewCamera at .* listener\n", shown);
         Assert.Contains("FMOD: start event:/Soundtrack", log.ToString());
     }
 

@@ -95,8 +95,9 @@ public static class Program
     {
         var o = new System.Text.StringBuilder();
         o.AppendLine("scenes: " + string.Join(", ", SceneManager.loadedBuildIndices));
-        o.AppendLine($"menu: {On(Scenes.menu)}, hud: {On(Scenes.hud)}, flash: {On(Scenes.flash)}, cursor: {Cursor.lockState}");
         GameObject[] all = UnityEngine.Object.FindObjectsOfType<GameObject>();
+        string vignette = all.Any(g => g.name == "Vignette") ? "shown" : "hidden";
+        o.AppendLine($"menu: {On(Scenes.menu)}, hud: {On(Scenes.hud)}, flash: {On(Scenes.flash)}, vignette: {vignette}, cursor: {Cursor.lockState}");
         o.AppendLine("cameras: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<Camera>().Where(c => c.isActiveAndEnabled)
             .Select(c => $"{c.name} at {At(c.transform.position)} turned {At(c.transform.eulerAngles)} fov {c.fieldOfView:F1}" + (c.GetComponent<FMODUnity.StudioListener>()?.enabled == true ? " listener" : ""))));
         o.AppendLine("buttons: " + string.Join(" ", UnityEngine.Object.FindObjectsOfType<UIButton>().Where(b => b.isActiveAndEnabled).Select(b => b.name)));

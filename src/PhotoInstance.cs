@@ -90,10 +90,10 @@ public class PhotoInstance : MonoBehaviour
 
                 currentCoroutine = StartCoroutine(AnimateMovement(focusedAnchorMin, focusedAnchorMax));
                 
-                // Clears the previous breakdown first. An ID above currentPhotos logs an error,
-                // and the photo keeps moving to focus without a breakdown.
+                // Clears the previous breakdown first. An ID at or above currentPhotos logs an
+                // error, and the photo keeps moving to focus without a breakdown.
                 PhotoInfoUI.instance.Hide();
-                if (_photoUI.currentPhotos < photoID)
+                if (_photoUI.currentPhotos <= photoID)
                 {
                     Debug.LogError("Nonexistent photo ID");
                     break;

@@ -336,7 +336,7 @@ public class PlayerControl : MonoBehaviour
         GameObject pickedObject = null;
         float distance = float.MaxValue;
         Rect pickedProjection = new Rect(0, 0, 0, 0);
-        Rect photoRect = photoCamera.pixelRect;
+        Rect photoRect = new Rect(0, 0, 1, 1);
         Debug.Log(PhotoManager.instance.targets.Count);
         foreach (GameObject currentObject in PhotoManager.instance.targets) {
             MeshRenderer[] renderers = currentObject.GetComponentsInChildren<MeshRenderer>();
@@ -354,8 +354,7 @@ public class PlayerControl : MonoBehaviour
             Rect projection = ProjectBoundsToPhoto(bounds);
             float currentDistance = Vector3.Distance(photoCamera.transform.position, currentObject.transform.position);
 
-            // photoRect is in camera pixels while projection is normalised, so this overlap test
-            // compares mixed units.
+            // Both rects are normalised, so this keeps targets that overlap the photo.
             if (projection.Overlaps(photoRect)) {
                 Debug.Log(currentObject.gameObject + ": " + projection);
 
@@ -489,7 +488,8 @@ public class PlayerControl : MonoBehaviour
         Debug.Log("projected BoundingBox " + pickedObjInfo.rect);
         Debug.Log(components.Aggregate("", (current, item) => current + (item.Key + ": " + item.Value + "\n")));
 
-        float boundPercent = ComputeBoundsPercentage(pickedObjInfo.rect);
+        // With no target there is no rect to divide by, so nothing of a target is in the photo.
+        float boundPercent = pickedObjInfo.target == null ? 0 : ComputeBoundsPercentage(pickedObjInfo.rect);
         Debug.Log("Target percentage: " + boundPercent);
 
 

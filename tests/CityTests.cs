@@ -126,6 +126,14 @@ public class CityTests : GameTest
         Transform bubble = Find("MessageBubble").transform;
         Assert.True(Vector3.Distance(bubble.forward, Camera.main.transform.forward) < 1e-3f);
         Assert.DoesNotContain("BubbleText", Run("press C"));
+        Run("press C", "wait 3", "aim");
+        Find("Player").GetComponentInChildren<MessageBubble>(true).ShowMessage("Hi", 1.5f);
+        Run("wait 3");
+        Assert.True(Find("MessageBubble") != null);
+        Run("unaim", "wait 1");
+        Assert.True(Find("MessageBubble") != null);
+        Run("wait 1.5");
+        Assert.True(Find("MessageBubble") == null);
     }
 
     [Fact]

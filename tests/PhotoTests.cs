@@ -153,6 +153,9 @@ public class PhotoTests : GameTest
         Assert.Contains("scenes: 0, 1\n", Run("wait 5"));
         Assert.Equal(PhotoUIState.focused, Card(0).state);
         Assert.True(PhotoManager.instance.photosPerTarget.ContainsKey("Map"));
+        Run("press F6");
+        Assert.Single(PhotoManager.instance.photosPerTarget["Map"]);
+        Assert.Equal(PhotoUIState.focused, Card(0).state);
 
         Run("press R", "wait 5");
         Assert.Empty(PhotoManager.instance.photos);

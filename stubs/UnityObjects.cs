@@ -301,10 +301,8 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone => true;
-    }
+    /// <summary>Scenes load and unload at once, so a yielded operation is always done.</summary>
+    public class AsyncOperation : YieldInstruction { }
 
     /// <summary>A running routine: a stack of enumerators, since a yielded IEnumerator runs to its end first.</summary>
     public class Coroutine : YieldInstruction

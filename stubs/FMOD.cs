@@ -13,7 +13,7 @@ namespace FMOD.Studio
         internal class State
         {
             internal string path;
-            internal bool playing, released;
+            internal bool released;
             internal readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
         }
 
@@ -22,14 +22,12 @@ namespace FMOD.Studio
         public void start()
         {
             if (state == null || state.released) return;
-            state.playing = true;
             Debug.Log("FMOD: start " + state.path);
         }
 
         public void stop(STOP_MODE mode)
         {
             if (state == null || state.released) return;
-            state.playing = false;
             Debug.Log("FMOD: stop " + state.path);
         }
 

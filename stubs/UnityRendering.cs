@@ -36,12 +36,15 @@ namespace UnityEngine
         /// <summary>Pixels per unit of view-space slope: half the height over tan(fov / 2).</summary>
         float Focal => pixelRect.height / 2 / MathF.Tan(fieldOfView * Mathf.Deg2Rad / 2);
 
-        public Vector3 WorldToScreenPoint(Vector3 point)
+        Vector3 ToLocal(Vector3 point) => Quaternion.Inverse(transform.rotation) * (point - transform.position);
+
+        Vector3 Project(Vector3 local)
         {
-            Vector3 local = Quaternion.Inverse(transform.rotation) * (point - transform.position);
             Rect r = pixelRect;
             return new Vector3(r.width / 2 + Focal * local.x / local.z, r.height / 2 + Focal * local.y / local.z, local.z);
         }
+
+        public Vector3 WorldToScreenPoint(Vector3 point) => Project(ToLocal(point));
 
         public Ray ScreenPointToRay(Vector3 screen)
         {
@@ -65,11 +68,11 @@ namespace UnityEngine
                 for (int i = 0; i < 8; i++)
                 {
                     var corner = new Vector3((i & 1) != 0 ? b.min.x : b.max.x, (i & 2) != 0 ? b.min.y : b.max.y, (i & 4) != 0 ? b.min.z : b.max.z);
-                    Vector3 local = Quaternion.Inverse(transform.rotation) * (corner - transform.position);
+                    Vector3 local = ToLocal(corner);
                     inFront |= local.z > nearClipPlane;
                     local.z = MathF.Max(local.z, nearClipPlane);
-                    float sx = target.width / 2f + Focal * local.x / local.z, sy = target.height / 2f + Focal * local.y / local.z;
-                    x0 = MathF.Min(x0, sx); y0 = MathF.Min(y0, sy); x1 = MathF.Max(x1, sx); y1 = MathF.Max(y1, sy);
+                    Vector3 p = Project(local);
+                    x0 = MathF.Min(x0, p.x); y0 = MathF.Min(y0, p.y); x1 = MathF.Max(x1, p.x); y1 = MathF.Max(y1, p.y);
                 }
                 if (!inFront) continue;
                 Color color = m.propertyBlock?.colors.Values.First() ?? m.sharedMaterial?.color ?? Color.white;

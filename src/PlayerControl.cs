@@ -140,7 +140,7 @@ public class PlayerControl : MonoBehaviour
         if (Input.GetMouseButtonDown(0))
         {
 
-            bool passThrough = false;
+            bool passThrough = true;
             if (Physics.Raycast(viewCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit rayHitInfo, 1000f, clickRayNpcMask, QueryTriggerInteraction.Collide))
             {
                 passThrough = HandleRayClick(rayHitInfo);

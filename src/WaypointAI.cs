@@ -69,10 +69,12 @@ public class WaypointAI : MonoBehaviour
                 agent.SetDestination(curWaypoint.destination.position);
                 agent.stoppingDistance = curWaypoint.stoppingDistance;
                 // remainingDistance may still be stale right after SetDestination, so the loop
-                // waits until the agent has moved 0.2 units on the ground plane.
-                while (Vector2.Distance(new Vector2(startPosition.x, startPosition.z), new Vector2(this.transform.position.x, this.transform.position.z)) < 0.2f)
+                // waits until the agent has moved 0.2 units on the ground plane, or is within 0.2
+                // units of where it stops.
+                while (Vector2.Distance(new Vector2(startPosition.x, startPosition.z), new Vector2(this.transform.position.x, this.transform.position.z)) < 0.2f
+                    && Vector2.Distance(new Vector2(curWaypoint.destination.position.x, curWaypoint.destination.position.z), new Vector2(this.transform.position.x, this.transform.position.z)) > agent.stoppingDistance + 0.2f)
                     yield return new WaitForEndOfFrame();
-                while (agent.remainingDistance >= agent.stoppingDistance)
+                while (agent.remainingDistance > agent.stoppingDistance)
                 {
                     yield return new WaitForEndOfFrame();
                 }

@@ -23,13 +23,14 @@ namespace UnityEngine.AI
 
         static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z);
 
-        /// <summary>Moves toward the destination at speed, facing the way it goes, and stops within stoppingDistance.</summary>
+        /// <summary>Moves toward the destination at speed, facing the way it goes, and stops within stoppingDistance or on it.</summary>
         private void Update()
         {
             Vector3 offset = Flat(destination - transform.position);
             float distance = offset.magnitude;
             if (!hasDestination || distance <= stoppingDistance || distance < 1e-4f) return;
-            transform.position += offset * (Mathf.Min(speed * Time.deltaTime, distance) / distance);
+            float step = speed * Time.deltaTime;
+            transform.position = step < distance ? transform.position + offset * (step / distance) : new Vector3(destination.x, transform.position.y, destination.z);
             transform.rotation = Quaternion.LookRotation(offset);
         }
     }

@@ -55,7 +55,7 @@ public class CityTests : GameTest
     }
 
     [Fact]
-    public void TheFirstRayPassesAnUnknownHitToTheSecond()
+    public void TheFirstRayPassesAMissOrAnUnknownHitToTheSecond()
     {
         var blocker = new GameObject("Blocker") { layer = LayerMask.NameToLayer("Blocker") };
         blocker.transform.position = new Vector3(4, 1, -3);
@@ -69,6 +69,11 @@ public class CityTests : GameTest
         Click(new Vector3(4, 0, -3));
         Run("wait 3");
         Assert.True(Flat(player.transform.position, new Vector3(4, 0, -3)) < 2);
+
+        player.GetComponent<PlayerControl>().clickRayNpcMask = LayerMask.GetMask("NPC");
+        Click(new Vector3(0, 0, -3));
+        Run("wait 3");
+        Assert.True(Flat(player.transform.position, new Vector3(0, 0, -3)) < 0.1f);
     }
 
     [Fact]
@@ -103,6 +108,14 @@ public class CityTests : GameTest
             Run("wait 1");
             Assert.True(Flat(Find("Homeless").transform.position, new Vector3(6, 1, 4)) < 4);
         }
+
+        Transform Point(float x) => new GameObject("Point") { transform = { position = new Vector3(x, 1, -10) } }.transform;
+        var walker = new GameObject("Walker") { transform = { position = new Vector3(0, 1, -10) } };
+        walker.AddComponent<NavMeshAgent>();
+        WaypointAI ai = walker.AddComponent<WaypointAI>();
+        ai.waypoints = new[] { new Waypoint { destination = Point(2) }, new Waypoint { destination = Point(2.1f), die = true } };
+        Run("wait 3");
+        Assert.True(ai == null);
     }
 
     [Fact]

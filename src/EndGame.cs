@@ -35,9 +35,16 @@ public class EndGame : MonoBehaviour
     void OnEnable()
     {
         wrapper.SetActive(false);
-        // A fresh soundtrack instance is created on every enable; OnEndGame stops and releases it.
+        // A fresh soundtrack instance is created on every enable; OnEndGame or OnDisable stops and
+        // releases it.
         soundtrackEventInstance = RuntimeManager.CreateInstance(soundtrackEventRef);
         soundtrackEventInstance.start();
+    }
+
+    void OnDisable()
+    {
+        soundtrackEventInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+        soundtrackEventInstance.release();
     }
 
     private void Update()

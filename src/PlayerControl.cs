@@ -119,6 +119,13 @@ public class PlayerControl : MonoBehaviour
         SwitchToMovement();
     }
 
+    // Leaving the level ends the soundtrack, if no shot has already stopped it.
+    private void OnDestroy()
+    {
+        soundtrackEventInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+        soundtrackEventInstance.release();
+    }
+
 
     private void Update()
     {

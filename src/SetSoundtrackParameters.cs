@@ -29,14 +29,11 @@ public class SetSoundtrackParameters : MonoBehaviour
         soundtrackEventInstance.setParameterByName("SAVEHIM", 0);
         soundtrackEventInstance.setParameterByName("Statue", 0);
         soundtrackEventInstance.setParameterByName("Theater", 0);
-        // This stops and releases the instance just after starting it.
-        soundtrackEventInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
-        soundtrackEventInstance.release();
     }
 
     void OnDestroy()
     {
-        // Stops and releases again when destroyed.
+        // Stops and releases when destroyed.
         soundtrackEventInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
         soundtrackEventInstance.release();
     }

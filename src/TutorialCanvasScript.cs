@@ -29,7 +29,8 @@ public class TutorialCanvasScript : MonoBehaviour
 
     private void LateUpdate()
     {
-        Utils.Clamp(cam.transform.rotation.y, minCamY, maxCamY);
+        Vector3 angles = cam.transform.eulerAngles;
+        cam.transform.eulerAngles = new Vector3(angles.x, Utils.Clamp(angles.y, minCamY, maxCamY), angles.z);
     }
 
 }

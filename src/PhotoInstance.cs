@@ -104,8 +104,12 @@ public class PhotoInstance : MonoBehaviour
                 PhotoInfoUI.instance.ShowData(PhotoManager.instance.photos[photoID].points, "");
                 break;
             default:
-                // Hidden snaps to the tucked rect without animating, so the next state animates up
-                // from the tucked position.
+                // Hidden stops any move and snaps to the tucked rect without animating, so the next
+                // state animates up from the tucked position.
+                if (currentCoroutine != null)
+                {
+                    StopCoroutine(currentCoroutine);
+                }
                 wrapper.anchorMin = tuckedAnchorMin;
                 wrapper.anchorMax = tuckedAnchorMax;
                 wrapper.gameObject.SetActive(false);
@@ -134,6 +138,9 @@ public class PhotoInstance : MonoBehaviour
 
             yield return null;
         }
+
+        wrapper.anchorMin = toMin;
+        wrapper.anchorMax = toMax;
     }
 
     /// <summary>

@@ -344,6 +344,7 @@ public class PlayerControl : MonoBehaviour
         float distance = float.MaxValue;
         Rect pickedProjection = new Rect(0, 0, 0, 0);
         Rect photoRect = new Rect(0, 0, 1, 1);
+        Vector2 renderSize = GetRenderRect().size;
         Debug.Log(PhotoManager.instance.targets.Count);
         foreach (GameObject currentObject in PhotoManager.instance.targets) {
             MeshRenderer[] renderers = currentObject.GetComponentsInChildren<MeshRenderer>();
@@ -368,8 +369,8 @@ public class PlayerControl : MonoBehaviour
                 bool isFirst = pickedObject == null;
                 bool newIsBetterPlace = distance - currentDistance > 2f;
                 // A later target replaces the current pick only if it is over 2 units closer or
-                // its projected diagonal is over 100 larger.
-                if (!isFirst && !newIsBetterPlace && projection.size.magnitude - pickedProjection.size.magnitude <= 100f) {
+                // its projected diagonal is over 100 screen pixels larger.
+                if (!isFirst && !newIsBetterPlace && (projection.size * renderSize).magnitude - (pickedProjection.size * renderSize).magnitude <= 100f) {
                     continue;
                 }
 
@@ -490,6 +491,7 @@ public class PlayerControl : MonoBehaviour
 
         // Calculate info image output
         Dictionary<PhotoInfoType, float> components = ComputeTypePercentages(info.GetPixels());
+        Destroy(info);
 
 
         Debug.Log("projected BoundingBox " + pickedObjInfo.rect);

@@ -28,7 +28,7 @@ namespace UnityEngine.AI
         {
             Vector3 offset = Flat(destination - transform.position);
             float distance = offset.magnitude;
-            if (!hasDestination || distance <= stoppingDistance || distance < 1e-4f) return;
+            if (!hasDestination || distance <= stoppingDistance) return;
             float step = speed * Time.deltaTime;
             transform.position = step < distance ? transform.position + offset * (step / distance) : new Vector3(destination.x, transform.position.y, destination.z);
             transform.rotation = Quaternion.LookRotation(offset);

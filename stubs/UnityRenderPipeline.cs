@@ -15,8 +15,7 @@ namespace UnityEngine.Rendering.Universal
         public bool renderShadows = true;
         public AntialiasingMode antialiasing;
         public bool allowHDROutput = true;
-        public int rendererIndex { get; private set; }
 
-        public void SetRenderer(int index) => rendererIndex = index;
+        public void SetRenderer(int index) { }
     }
 }

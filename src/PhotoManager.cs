@@ -39,13 +39,13 @@ public class PhotoManager : MonoBehaviour
             return instance.photos.Sum(t => t.totalScore);
         }
     }
-    [@NonSerialized]
+    [NonSerialized]
     public List<GameObject> targets;
 
-    [@NonSerialized]
+    [NonSerialized]
     public List<PhotoData> photos;
 
-    [@NonSerialized]
+    [NonSerialized]
     public Dictionary<String, List<PhotoData>> photosPerTarget;
 
     private bool dirty = false;

@@ -178,10 +178,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute { }
 
-    /// <summary>Named without the Attribute suffix, as PhotoManager's [@NonSerialized] asks for it.</summary>
-    [AttributeUsage(AttributeTargets.Field)]
-    public class NonSerialized : Attribute { }
-
     [AttributeUsage(AttributeTargets.Field)]
     public class TooltipAttribute : Attribute
     {

@@ -81,8 +81,8 @@ public static class Utils
     public static float ExpositionFactorDT(this float currentOpacity)
     {
         const float a = 1.6f;
-        const float b = -0.2f * 7f * 3f;
-        const float c = 0.9f * 3f;
+        const float b = -4.2f;
+        const float c = 2.7f;
         float x = currentOpacity;
         if (x > 0.5f)
         {
@@ -90,7 +90,7 @@ public static class Utils
             return parabola * parabola * 6;
         }
         else
-            return 0.2f * 20;
+            return 4f;
     }
 
     public static float IndexLerp(int index, int maxIndex, float minValue, float maxValue)

@@ -48,7 +48,7 @@ public class PhotoManager : MonoBehaviour
     [NonSerialized]
     public Dictionary<String, List<PhotoData>> photosPerTarget;
 
-    private bool dirty = false;
+    private bool started = false;
     private void Awake()
     {
         instance = this;
@@ -72,9 +72,9 @@ public class PhotoManager : MonoBehaviour
     {
         // Runs once on the first frame rather than in Awake, so PhotoUI's instance exists before
         // it is reset.
-        if (!dirty)
+        if (!started)
         {
-            dirty = true;
+            started = true;
             PhotoUI.instance.ResetAll();
             FirstPhotoSet();
         }
@@ -209,7 +209,7 @@ public class PhotoManager : MonoBehaviour
 
         }
 
-        bool shorZoom = (data.fov > 15f) && (data.fov <= 30f);
+        bool shortZoom = (data.fov > 15f) && (data.fov <= 30f);
 
         bool noZoom = data.fov <= 15;
         if (noZoom)
@@ -223,7 +223,7 @@ public class PhotoManager : MonoBehaviour
             data.points["Ugly city"] = (int) (-100f * uglyCityScore);
         }
 
-        bool hella_dirty_and_ugly = uglyCityScore > 0.9f;
+        bool veryUgly = uglyCityScore > 0.9f;
 
 
 
@@ -247,19 +247,19 @@ public class PhotoManager : MonoBehaviour
             data.points["Tourists"] = (int)(100 * touristScore);
         }
 
-        float tour = Utils.GetValue(data.infoPercentages, PhotoInfoType.Tourist, 0f) / touristPercentLimit;
+        float touristRatio = Utils.GetValue(data.infoPercentages, PhotoInfoType.Tourist, 0f) / touristPercentLimit;
         // Tourist ratio between 10 and 100 times the limit is rewarded with a flat 200; at 100 or
         // more it flips to a penalty below.
-        bool tourTheCanyon = tour > 10 && tour < 100;
+        bool manyTourists = touristRatio > 10 && touristRatio < 100;
 
-        if (tourTheCanyon)
+        if (manyTourists)
         {
             data.points["Tourists"] = 200;
         }
 
-        bool sleeptime = Utils.GetValue(data.infoPercentages, PhotoInfoType.Tourist, 0f) / touristPercentLimit >= 100;
+        bool crowded = Utils.GetValue(data.infoPercentages, PhotoInfoType.Tourist, 0f) / touristPercentLimit >= 100;
 
-        if (sleeptime)
+        if (crowded)
         {
             data.points["Tourists"] = -100;
         }
@@ -308,7 +308,7 @@ public class PhotoManager : MonoBehaviour
                 );
             return;
         }
-        if (hella_dirty_and_ugly)
+        if (veryUgly)
         {
             data.comment = Utils.Random($"That doesn't look nice.",
                 $"What kind of place <i>is</i> that??",
@@ -326,7 +326,7 @@ public class PhotoManager : MonoBehaviour
             return;
         }
 
-        if (sleeptime)
+        if (crowded)
         {
             data.comment = Utils.Random($"So many people! Looks crowded.",
                 $"Too many people..."
@@ -350,7 +350,7 @@ public class PhotoManager : MonoBehaviour
             return;
         }
 
-        if (tourTheCanyon)
+        if (manyTourists)
         {
             data.comment = Utils.Random($"So many tourists can't be wrong!",
                 $"Oooh, this looks like authentic paradise!"
@@ -398,7 +398,7 @@ public class PhotoManager : MonoBehaviour
             return;
         }
 
-        if (shorZoom || goodZoom)
+        if (shortZoom || goodZoom)
         {
             data.comment = Utils.Random($"Nice zoom"
                 );

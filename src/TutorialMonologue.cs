@@ -14,9 +14,9 @@ public class TutorialMonologue : MonoBehaviour
     /// Handle to the running tutorial so OnDestroy can stop it; stays null when the scene check
     /// fails.
     /// </summary>
-    Coroutine c = null;
+    Coroutine tutorialCoroutine = null;
 
-    private bool dirty = false;
+    private bool started = false;
 
     // Start is called before the first frame update
     void Start()
@@ -24,14 +24,14 @@ public class TutorialMonologue : MonoBehaviour
         // Only scene index 2 gets the tutorial; any other scene starts nothing.
         if (HUDModeManager.currentScene == 2)
         {
-            dirty = true;
-            c = StartCoroutine(Tutorial());
+            started = true;
+            tutorialCoroutine = StartCoroutine(Tutorial());
         }
     }
 
     private void OnDestroy() {
-        if (c is not null) {
-            StopCoroutine(c);
+        if (tutorialCoroutine is not null) {
+            StopCoroutine(tutorialCoroutine);
         }
     }
 

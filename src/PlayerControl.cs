@@ -330,8 +330,8 @@ public class PlayerControl : MonoBehaviour
             min = new Vector3(Mathf.Min(min.x, pos.x), Mathf.Min(min.y, pos.y), Mathf.Min(min.z, pos.z));
             max = new Vector3(Mathf.Max(max.x, pos.x), Mathf.Max(max.y, pos.y), Mathf.Max(max.z, pos.z));
         }
-        Vector2 outMin = new Vector3(Mathf.Min(min.x, max.x), Mathf.Min(min.y, max.y));
-        Vector2 size = new Vector3(Mathf.Abs(max.x - min.x), Mathf.Abs(max.y - min.y));
+        Vector2 outMin = new Vector2(Mathf.Min(min.x, max.x), Mathf.Min(min.y, max.y));
+        Vector2 size = new Vector2(Mathf.Abs(max.x - min.x), Mathf.Abs(max.y - min.y));
 
         Rect renderRect = GetRenderRect();
         // Normalised to the centred render rect, so 0 to 1 on each axis means inside the photo.
@@ -364,7 +364,7 @@ public class PlayerControl : MonoBehaviour
 
             // Both rects are normalised, so this keeps targets that overlap the photo.
             if (projection.Overlaps(photoRect)) {
-                Debug.Log(currentObject.gameObject + ": " + projection);
+                Debug.Log(currentObject + ": " + projection);
 
                 bool isFirst = pickedObject == null;
                 bool newIsBetterPlace = distance - currentDistance > 2f;

@@ -327,6 +327,9 @@ public class PlayerControl : MonoBehaviour
                 (i & 0b010) != 0 ? corner1.y : corner2.y,
                 (i & 0b100) != 0 ? corner1.z : corner2.z);
             Vector3 pos = photoCamera.WorldToScreenPoint(cornerPos);
+            // A corner behind the camera has a negative depth and a mirrored screen position, so it
+            // is left out; a target wholly behind the camera then gives a rect that overlaps nothing.
+            if (pos.z <= 0) continue;
             min = new Vector3(Mathf.Min(min.x, pos.x), Mathf.Min(min.y, pos.y), Mathf.Min(min.z, pos.z));
             max = new Vector3(Mathf.Max(max.x, pos.x), Mathf.Max(max.y, pos.y), Mathf.Max(max.z, pos.z));
         }

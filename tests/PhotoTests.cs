@@ -51,6 +51,10 @@ public class PhotoTests : GameTest
         Shoot();
         Assert.DoesNotContain("New place", Rows);
         Assert.Single(log.ToString().Split('\n'), l => l.Contains("start event:/CoolPhotoDude"));
+
+        // Turned to the theater: the statue is partly and the church wholly behind the camera.
+        Shoot("look 90 0");
+        Assert.Same(PhotoManager.instance.photos.Last(), PhotoManager.instance.photosPerTarget["Theater"].Last());
     }
 
     [Fact]
